@@ -832,6 +832,20 @@ public class CentralController : MonoBehaviour {
 		}
 	}
 
+	public virtual void PlaceObject(char c, Vector2 pos, List<char> rList, List<char> wList, List<char> lList)
+	{
+		if(c=='r')
+			PlaceRandomLetter(rList, '#', pos);
+		else if(c=='w')
+			PlaceRandomLetter(wList, '#', pos);
+		else if(c=='l')
+			PlaceRandomLetter(lList, '#', pos);
+		else if(c=='n')
+			PlaceNumberBlocks(pos);
+		else
+			PlaceBlock(c, pos);
+	}
+
 	public virtual int CountOfChar(string text, char c)
 	{
 		int count = 0;
