@@ -131,7 +131,7 @@ public static class Scene
 		var thing = new GameObject(name) { tag = tag };
 		thing.AddComponent<BoxCollider>();
 		if (body)
-			thing.AddComponent<Rigidbody>();
+			thing.AddComponent<Rigidbody>().isKinematic = true;
 		var renderer = thing.AddComponent<Renderer>();
 		renderer.glyph = glyph;
 		renderer.material = Material();
