@@ -101,7 +101,16 @@ namespace UnityEngine
 				if (delta == 0)
 					continue;
 				var touched = new List<Collider>();
-				Sweep(axis, delta, touched);
+				float moved = Sweep(axis, delta, touched);
+				// It steps up onto what is at most 0.3 higher, as Unity's stepOffset.
+				float step = 0;
+				foreach (var c in touched)
+					step = Math.Max(step, c.Center.y + c.Half.y - (Center.y - Half.y));
+				if (axis == 0 && step > 0 && step <= 0.3f && Sweep(1, step + 1e-3f, new List<Collider>()) > step)
+				{
+					touched.Clear();
+					Sweep(0, delta - moved, touched);
+				}
 				if (touched.Count > 0)
 					flags |= axis == 0 ? CollisionFlags.Sides : delta < 0 ? CollisionFlags.Below : CollisionFlags.Above;
 				var normal = axis == 0 ? new Vector3(-Math.Sign(delta), 0, 0) : new Vector3(0, -Math.Sign(delta), 0);
