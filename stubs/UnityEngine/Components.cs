@@ -55,7 +55,7 @@ namespace UnityEngine
 		public char glyph;
 	}
 
-	public enum FilterMode { Point, Bilinear, Trilinear }
+	public enum FilterMode { Point, Bilinear }
 
 	public class Texture : Object
 	{
@@ -73,16 +73,16 @@ namespace UnityEngine
 		public string text;
 	}
 
-	public enum WrapMode { Default, Once, Loop, PingPong, ClampForever }
+	public enum WrapMode { Default, Loop }
 
 	public class Animation : Behaviour
 	{
 		public WrapMode wrapMode;
-		public bool isPlaying;
 
-		public void Play() { isPlaying = true; }
+		// Nothing is animated in the text picture.
+		public void Play() { }
 		public void Rewind() { }
-		public void Stop() { isPlaying = false; }
+		public void Stop() { }
 	}
 
 	public class AudioClip : Object { }

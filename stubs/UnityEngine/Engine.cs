@@ -119,7 +119,7 @@ namespace UnityEngine
 		public static float smoothDeltaTime { get { return deltaTime; } }
 	}
 
-	public enum KeyCode { None, Escape, Space, LeftShift, LeftWindows, RightWindows, LeftCommand, RightCommand }
+	public enum KeyCode { Escape, LeftWindows, RightWindows, LeftCommand, RightCommand }
 
 	public static class Input
 	{
@@ -136,7 +136,7 @@ namespace UnityEngine
 
 		public static bool GetKey(KeyCode key)
 		{
-			return GetKey(key == KeyCode.LeftShift ? "left shift" : key.ToString().ToLowerInvariant());
+			return GetKey(key.ToString().ToLowerInvariant());
 		}
 
 		public static bool GetButton(string buttonName) { return Keys(buttonName).Any(keysHeld.Contains); }
@@ -178,7 +178,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum QualityLevel { Fastest, Fast, Simple, Good, Beautiful, Fantastic }
+	public enum QualityLevel { Fastest, Fast }
 
 	public static class QualitySettings
 	{
