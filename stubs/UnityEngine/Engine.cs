@@ -77,10 +77,7 @@ namespace UnityEngine
 			Input.EndFrame();
 		}
 
-		static List<MonoBehaviour> Running()
-		{
-			return objects.Where(o => o.inScene && o.activeSelf).SelectMany(o => o.Behaviours()).ToList();
-		}
+		static List<MonoBehaviour> Running() { return Active<MonoBehaviour>().ToList(); }
 
 		// Runs to the first yield at once, then resumes after Update once its wait is over.
 		internal static void StartCoroutine(MonoBehaviour owner, IEnumerator routine)

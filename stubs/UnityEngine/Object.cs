@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -125,7 +126,7 @@ namespace UnityEngine
 
 		internal MonoBehaviour[] Behaviours()
 		{
-			return components.FindAll(c => c is MonoBehaviour).ConvertAll(c => (MonoBehaviour)c).ToArray();
+			return components.OfType<MonoBehaviour>().ToArray();
 		}
 
 		internal GameObject Clone(Dictionary<object, object> map)

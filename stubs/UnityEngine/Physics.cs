@@ -53,7 +53,7 @@ namespace UnityEngine
 				touched.Add(b);
 			}
 			if (Math.Abs(allowed - delta) <= eps / 2)
-				touched.RemoveAll(b => true);
+				touched.Clear();
 			Vector3 p = transform.position;
 			if (axis == 0)
 				p.x += allowed;
