@@ -672,6 +672,7 @@ public class CentralController : MonoBehaviour {
 		StartMusic(currentLevelIndex);
 
 		gameState  = GameState.LevelLoading;
+		consecutiveMinZooms = 0;
 		UpdateStats();
 		UpdateInstructions();
 		SaveGame();
@@ -688,7 +689,6 @@ public class CentralController : MonoBehaviour {
 		levelTimer.Start();
 		
 		consecutiveRightGuesses = 0;
-		consecutiveMinZooms = 0;
 
 		hints.SetActiveRecursively(false);
 		jetpack.active = false;
@@ -1585,6 +1585,7 @@ public class CentralController : MonoBehaviour {
 		if(!IsGameOver() && !plangmanController.GetHasJuliet() && plangman.transform.position.y > julietDead.transform.position.y-0.25f && plangman.transform.position.x <= julietDead.transform.position.x+0.5f && plangman.transform.position.x >= julietDead.transform.position.x-0.5f)
 		{
 			plangmanController.SetHasJuliet(true);
+			gameState = GameState.LevelComplete;
 			Vector2 textureOffset = julietDead.transform.renderer.material.mainTextureOffset;
 			textureOffset.x = 0.5f;
 			julietDead.transform.renderer.material.mainTextureOffset = textureOffset;

@@ -457,6 +457,7 @@ public class JobTests : GameTest
 		WalkTo(22);
 		HopTo(23);
 		Assert.True(P.hasJuliet);
+		Assert.DoesNotContain("New Game = N", Play("m")); // on the way out, as when a level is complete
 		Assert.Equal(0, Zoom);
 		Assert.True(Until(() => cc.IsLastLevel()));
 		Assert.True(Until(() => cc.juliet.active));
@@ -466,6 +467,9 @@ public class JobTests : GameTest
 		WalkTo(4);
 		Assert.True(P.hasJuliet && !cc.juliet.active);
 		Assert.Equal(1, cc.fireworks.particleEmitter.bursts);
+		Select(At(23)); // the w cells hold wrong letters
+		Assert.Contains("26\nreset in 2", Select(At(18)));
+		Assert.Contains("26\n0 zooms", Play("r", "100")); // the countdown starts again
 		Solve("and we lived happily ever after");
 		Assert.True(Until(() => cc.GetGameState() == GameState.GameWon));
 		screen = Play();
