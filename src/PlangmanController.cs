@@ -185,7 +185,7 @@ public class PlangmanController : MonoBehaviour
             if (hasHoverboard) sm = movement.hoverboardSpeedSmoothing;
             // Lerp factor, not a speed; Lerp clamps it to 1.
             targetSpeed = sm * Time.smoothDeltaTime;
-            mag *= GetRunSpeen() * speedMult;
+            mag *= GetRunSpeed() * speedMult;
             movement.hangTime = 0;
         }
         else
@@ -580,7 +580,7 @@ public class PlangmanController : MonoBehaviour
         dir = new(dir.x, 0, 0); // only push horizontally
         
         // Push speed is capped at the current run speed.
-        var push = dir * pushPower * Mathf.Min(movement.speed, GetRunSpeen());
+        var push = dir * pushPower * Mathf.Min(movement.speed, GetRunSpeed());
 
         pushedUpward = false;
 
@@ -642,6 +642,6 @@ public class PlangmanController : MonoBehaviour
         return controller.isGrounded;
     }
 
-    float GetRunSpeen() => 
+    float GetRunSpeed() => 
         !hasHoverboard ? movement.runSpeed : movement.hoverboardSpeed;
 }
