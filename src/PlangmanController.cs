@@ -162,8 +162,8 @@ public class PlangmanController : MonoBehaviour
         if (movement.isMoving)
             movement.direction = new(h, 0, 0);
 
-        float targetSpeed = 0;
-        var mag = Mathf.Min(Mathf.Abs(h), 1f);
+        float lerpFactor = 0;
+        var targetSpeed = Mathf.Min(Mathf.Abs(h), 1f);
         var speedMult = 1f;
         
         if (Input.GetButton("Slow"))
@@ -181,20 +181,20 @@ public class PlangmanController : MonoBehaviour
 
         if (controller.isGrounded)
         {
-            var sm = movement.speedSmoothing;
-            if (hasHoverboard) sm = movement.hoverboardSpeedSmoothing;
-            // Lerp factor, not a speed; Lerp clamps it to 1.
-            targetSpeed = sm * Time.smoothDeltaTime;
-            mag *= GetRunSpeed() * speedMult;
+            var smoothing = movement.speedSmoothing;
+            if (hasHoverboard) smoothing = movement.hoverboardSpeedSmoothing;
+            // Lerp clamps it to 1.
+            lerpFactor = smoothing * Time.smoothDeltaTime;
+            targetSpeed *= GetRunSpeed() * speedMult;
             movement.hangTime = 0;
         }
         else
         {
-            targetSpeed = jump.speedSmoothing * Time.smoothDeltaTime;
-            mag *= jump.jumpSpeed * speedMult;
+            lerpFactor = jump.speedSmoothing * Time.smoothDeltaTime;
+            targetSpeed *= jump.jumpSpeed * speedMult;
             movement.hangTime += Time.smoothDeltaTime;
         }
-        movement.speed = Mathf.Lerp(movement.speed, mag, targetSpeed);
+        movement.speed = Mathf.Lerp(movement.speed, targetSpeed, lerpFactor);
     }
 
     public virtual bool JustBecameUngrounded()
