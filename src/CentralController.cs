@@ -504,10 +504,10 @@ public class CentralController : MonoBehaviour {
 	{
 		starPool.UnspawnAll();
 
-		int X = 18;
+		int centerX = 18;
 		for (int i = 14; i >= 0; i--)
 		{
-			Action<GameObject> tumbleFunc = delegate(GameObject gameObject) { Tumble(gameObject, X-i,X+i); };
+			Action<GameObject> tumbleFunc = delegate(GameObject gameObject) { Tumble(gameObject, centerX-i,centerX+i); };
 			foreach (var obj in letters)
 				tumbleFunc(obj);
 			blockPool.ForEach(tumbleFunc, true);
@@ -544,13 +544,13 @@ public class CentralController : MonoBehaviour {
 
 	public virtual List<char> GetUniqueLetters(string text)
 	{
-		var @as = new List<char>();
+		var uniqueLetters = new List<char>();
 		foreach (char c in text)
 		{
-			if(alphabet.IndexOf(c) >= 0 && !@as.Contains(c))
-				@as.Add(c);
+			if(alphabet.IndexOf(c) >= 0 && !uniqueLetters.Contains(c))
+				uniqueLetters.Add(c);
 		}
-		return @as;
+		return uniqueLetters;
 	}
 
 	public virtual int GetDeadZoneY() { return deadZoneY; }
@@ -624,14 +624,14 @@ public class CentralController : MonoBehaviour {
 
 	public virtual IEnumerator PrintStoryFragment(string newFragment, double inputDelay)
 	{
-		string tempFragment = storyFragment;
+		string printedFragment = storyFragment;
 		int newFragmentIndex = 0;
 		float nextLetterTime = Time.time;
 		double inputTime = Time.time + inputDelay;
 
 		while(gameState==GameState.LevelActive || gameState==GameState.LevelLoading)
 		{
-			if (Time.time >= inputTime && (plangmanController.movement.isMoving || Input.GetButton("Jump") || Input.GetButton("Select") || storyFragment != tempFragment))
+			if (Time.time >= inputTime && (plangmanController.movement.isMoving || Input.GetButton("Jump") || Input.GetButton("Select") || storyFragment != printedFragment))
 				break;
 			if(Time.time >= inputTime && Input.GetKey(KeyCode.Escape))
 			{
@@ -643,25 +643,25 @@ public class CentralController : MonoBehaviour {
 			{
 				if(Time.time>=nextLetterTime)
 				{
-					tempFragment = tempFragment + newFragment[newFragmentIndex];
+					printedFragment = printedFragment + newFragment[newFragmentIndex];
 
-					char tempChar = newFragment[newFragmentIndex];
-					if (tempChar == '\n' || tempChar == '.')
+					char printedChar = newFragment[newFragmentIndex];
+					if (printedChar == '\n' || printedChar == '.')
 						nextLetterTime = Time.time + 0.2f + Random.Range(0.0f,0.3f);
-					else if (tempChar == ',' || tempChar == ':')
+					else if (printedChar == ',' || printedChar == ':')
 						nextLetterTime = Time.time + 0.1f + Random.Range(0.0f,0.1f);
 					else
 						nextLetterTime = Time.time + 0.01f + Random.Range(0.0f,0.14f);
 
 					newFragmentIndex++;
 
-					storyFragment = tempFragment;
+					storyFragment = printedFragment;
 				}
 			}
 			yield return new WaitForSeconds(0);
 		}
 
-		if (storyFragment == tempFragment)
+		if (storyFragment == printedFragment)
 			storyFragment = null;
 	}
 
@@ -1295,10 +1295,10 @@ public class CentralController : MonoBehaviour {
 			destroyed = spherePool.Unspawn(trans.gameObject);
 		else if (tag == letterPrefab.tag)
 		{
-			TextMesh tempTextMesh = letterTextMeshes[ trans.gameObject];
-			if (tempTextMesh)
+			TextMesh textMesh = letterTextMeshes[ trans.gameObject];
+			if (textMesh)
 			{
-				String letter = tempTextMesh.text;
+				String letter = textMesh.text;
 				if(rightGuesses.ContainsKey(letter)) // right letter
 					SpawnTooltip(StringResources.bombIndestructableLetterMessage);
 				else // unselected letter
@@ -1405,10 +1405,10 @@ public class CentralController : MonoBehaviour {
 		}
 		else if(tag=="Number")
 		{
-			TextMesh tempTextMesh = (TextMesh)trans.GetComponentInChildren(typeof(TextMesh));
-			if(tempTextMesh)
+			TextMesh textMesh = (TextMesh)trans.GetComponentInChildren(typeof(TextMesh));
+			if(textMesh)
 			{
-				String c = tempTextMesh.text;
+				String c = textMesh.text;
 				if(!guessedNumber.Contains(c) && guessedNumber!="26")
 				{
 					guessedNumber = guessedNumber + c;
@@ -1479,12 +1479,12 @@ public class CentralController : MonoBehaviour {
 
 				// zoom in
 				consecutiveRightGuesses = Mathf.Min(-1, consecutiveRightGuesses-1);
-				bool zoomedIn;
+				bool atMinZoom;
 				if (consecutiveRightGuesses < -1)
-					zoomedIn = !ZoomIn(2);
+					atMinZoom = !ZoomIn(2);
 				else
-					zoomedIn = !ZoomIn(1);
-				if (zoomedIn)
+					atMinZoom = !ZoomIn(1);
+				if (atMinZoom)
 					OnPlayerHitMinZoom();
 			}
 		}
@@ -1693,7 +1693,7 @@ public class CentralController : MonoBehaviour {
 		}
 	}
 
-	public virtual void UnspawnTooltip(GameObject tt) { tooltipPool.Unspawn(tt); }
+	public virtual void UnspawnTooltip(GameObject tooltip) { tooltipPool.Unspawn(tooltip); }
 
 	public virtual bool UnspawnEnemy(GameObject enemy)
 	{
