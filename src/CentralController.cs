@@ -681,7 +681,7 @@ public class CentralController : MonoBehaviour {
 		zoomsWhenLevelBegan = cameraScrolling.GetZoom();
 
 		letterGravity = true;
-		bool firstAttempt = (rightGuesses.Count > 0) || (wrongGuesses.Count>0);
+		bool guessedLastAttempt = (rightGuesses.Count > 0) || (wrongGuesses.Count>0);
 		rightGuesses.Clear();
 		wrongGuesses.Clear();
 		falls = 0;
@@ -717,7 +717,7 @@ public class CentralController : MonoBehaviour {
 
 		int lLetterCount = CountOfChar(levelText, 'l');
 
-		word = levelManager.GetWord(currentLevelIndex, word, firstAttempt);
+		word = levelManager.GetWord(currentLevelIndex, word, guessedLastAttempt);
 		if (Application.isEditor)
 			print("Word: " + word);
 

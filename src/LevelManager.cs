@@ -40,8 +40,8 @@ public class LevelManager
 		return levels[index];
 	}
 
-	// firstAttempt: guesses were made in the last attempt, so pick a different word if there is one
-	public virtual string GetWord(int levelIndex, string currentWord, bool firstAttempt)
+	// guessedLastAttempt: pick a different word if there is one
+	public virtual string GetWord(int levelIndex, string currentWord, bool guessedLastAttempt)
 	{
 		string[] entry = StringResources.storyAndWords[levelIndex];
 		var words = new List<string>();
@@ -53,7 +53,7 @@ public class LevelManager
 				otherWords.Add(entry[i]);
 		}
 
-		if (firstAttempt)
+		if (guessedLastAttempt)
 		{
 			if (otherWords.Count > 0)
 				return otherWords[Random.Range(0, otherWords.Count)];
