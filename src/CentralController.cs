@@ -507,7 +507,7 @@ public class CentralController : MonoBehaviour {
 		int centerX = 18;
 		for (int i = 14; i >= 0; i--)
 		{
-			Action<GameObject> tumbleFunc = delegate(GameObject gameObject) { Tumble(gameObject, centerX-i,centerX+i); };
+			Action<GameObject> tumbleFunc = delegate(GameObject block) { Tumble(block, centerX-i,centerX+i); };
 			foreach (var obj in letters)
 				tumbleFunc(obj);
 			blockPool.ForEach(tumbleFunc, true);
