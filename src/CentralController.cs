@@ -325,16 +325,14 @@ public class CentralController : MonoBehaviour {
 					hasSkippedLevel = true;
 					var newLevel = currentLevelIndex + 1;
 					bombs = PlayerPrefsHelper.GetSavedBombs(newLevel, bombsWhenLevelBegan);
-					var newZoom = PlayerPrefsHelper.GetSavedZooms(newLevel, zoomsWhenLevelBegan);
-					cameraScrolling.TrySetZoom(newZoom);
+					cameraScrolling.TrySetZoom(PlayerPrefsHelper.GetSavedZooms(newLevel, zoomsWhenLevelBegan));
 					LoadNextLevel(false);
 				}
 				else if (Input.GetKey("k") && !IsOSKeyDown() && (currentLevelIndex>0))
 				{
 					var newLevel = currentLevelIndex - 1;
 					bombs = PlayerPrefsHelper.GetSavedBombs(newLevel, bombsWhenLevelBegan);
-					var newZoom = PlayerPrefsHelper.GetSavedZooms(newLevel, zoomsWhenLevelBegan);
-					cameraScrolling.TrySetZoom(newZoom);
+					cameraScrolling.TrySetZoom(PlayerPrefsHelper.GetSavedZooms(newLevel, zoomsWhenLevelBegan));
 					LoadPreviousLevel(false);
 				}		
 				else if (Input.GetKey("v"))
@@ -418,7 +416,7 @@ public class CentralController : MonoBehaviour {
 
 	public virtual void PrintDiagnostics()
 	{
-		var tooltipPos = GetAlertTooltipPos();
+		Vector3 tooltipPos;
 		if (gameState == GameState.Menu)
 			tooltipPos = title.transform.position + (Vector3.down*5);
 		else
@@ -948,7 +946,7 @@ public class CentralController : MonoBehaviour {
 		}
 		else if(c=='\\')
 		{
-			var gravitySwitch = gravitySwitchPool.Spawn(new Vector3(pos.x, pos.y, 0), gravitySwitchPrefab.transform.rotation);
+			gravitySwitchPool.Spawn(new Vector3(pos.x, pos.y, 0), gravitySwitchPrefab.transform.rotation);
 		}
 		else if("123456789".Contains(c.ToString()))
 		{
@@ -960,31 +958,31 @@ public class CentralController : MonoBehaviour {
 		}
 		else if(c=='*')
 		{
-			var star = starPool.Spawn(new Vector3(pos.x, pos.y, 0), starPrefab.transform.rotation);
+			starPool.Spawn(new Vector3(pos.x, pos.y, 0), starPrefab.transform.rotation);
 		}
 		else if(c=='+')
 		{
-			var miniStar = miniStarPool.Spawn(new Vector3(pos.x, pos.y, 0), miniStarPrefab.transform.rotation);
+			miniStarPool.Spawn(new Vector3(pos.x, pos.y, 0), miniStarPrefab.transform.rotation);
 		}
 		else if(c=='<')
 		{
-			var arrow = arrowPool.Spawn(new Vector3(pos.x, pos.y, 2), arrowPrefab.transform.rotation);
+			arrowPool.Spawn(new Vector3(pos.x, pos.y, 2), arrowPrefab.transform.rotation);
 		}
 		else if(c=='>')
 		{
-			var arrow = arrowPool.Spawn(new Vector3(pos.x, pos.y, 2), arrowPrefab.transform.rotation * Quaternion.Euler(0,180,0));
+			arrowPool.Spawn(new Vector3(pos.x, pos.y, 2), arrowPrefab.transform.rotation * Quaternion.Euler(0,180,0));
 		}
 		else if(c=='^')
 		{
-			var arrow = arrowPool.Spawn(new Vector3(pos.x, pos.y, 2), arrowPrefab.transform.rotation * Quaternion.Euler(0,0,270));
+			arrowPool.Spawn(new Vector3(pos.x, pos.y, 2), arrowPrefab.transform.rotation * Quaternion.Euler(0,0,270));
 		}
 		else if(c=='v')
 		{
-			var arrow = arrowPool.Spawn(new Vector3(pos.x, pos.y, 2), arrowPrefab.transform.rotation * Quaternion.Euler(0,0,90));
+			arrowPool.Spawn(new Vector3(pos.x, pos.y, 2), arrowPrefab.transform.rotation * Quaternion.Euler(0,0,90));
 		}
 		else if(c=='!')
 		{
-			var bomb = bombPool.Spawn(new Vector3(pos.x, pos.y, 0), bombPrefab.transform.rotation);
+			bombPool.Spawn(new Vector3(pos.x, pos.y, 0), bombPrefab.transform.rotation);
 		}
 		else if(c=='}')
 		{
@@ -1520,8 +1518,6 @@ public class CentralController : MonoBehaviour {
 
 		if (cameraScrolling.TryZoomIn(units))
 		{
-			int newZoom = cameraScrolling.GetZoom();
-
 			string zoomInMessage = "zoom in";
 			if(units>1)
 				zoomInMessage += "\nx" + units;
