@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Text;
 
 [System.Serializable]
-public class StringResources : System.Object
+public class StringResources
 {
 	public static string loadingMessage = string.Empty;
 	/// <summary>
@@ -122,7 +122,7 @@ public class StringResources : System.Object
 		
 		if (showInstructions)
 		{
-			bool instructionSet = false;
+			bool offerEscHint = false;
 			
 			if (hasGuessedLetter && currentLevelIndex != 0)
 			{
@@ -168,11 +168,11 @@ public class StringResources : System.Object
 					stringBuilder.Append("Main Menu = M\n");
 					// Only once the player has crept is the Esc hint offered in place of the usual
 					// last line.
-					instructionSet = true;
+					offerEscHint = true;
 				}
 			}
 			
-			if (instructionSet)
+			if (offerEscHint)
 			{
 				stringBuilder.Append("Hide Instructions = Esc");
 			}
